@@ -28,20 +28,19 @@ public class BGMSwitch : MonoBehaviour
 		
 		if(ChangeLights)
 		{
-			// Only the starting ambient is switched on here; the other rigs keep whatever state
-			// the scene gave them.
+			// Only the starting ambient's rig is left on.
 			switch(CurrentAmbient)
 			{
 				case BGMType.Grass:
-					ToggleLights(BGMType.Grass, true);
+					SwitchLights(BGMType.Grass);
 					break;
 				
 				case BGMType.Ice:
-					ToggleLights(BGMType.Ice, true);
+					SwitchLights(BGMType.Ice);
 					break;
 				
 				case BGMType.Sand:
-					ToggleLights(BGMType.Sand, true);
+					SwitchLights(BGMType.Sand);
 					break;
 			}
 		}

@@ -11,8 +11,8 @@ public class HelpsEvaluator
     }
 
     /// <summary>
-    /// Only the listed levels are touched. Any other level leaves ForceHelps and Helps as they
-    /// already were, so the caller reads whatever is currently in GameSettings.
+    /// The listed levels force their tip. Any other level clears ForceHelps, so the caller picks a
+    /// random tip.
     /// </summary>
     public static void EvaluateLevelHelps()
     {
@@ -89,6 +89,9 @@ public class HelpsEvaluator
             case "W3L10":
                 GameSettings.ForceHelps = true;
                 GameSettings.Helps = HelpsEnum.FauxGravity;
+                break;
+            default:
+                GameSettings.ForceHelps = false;
                 break;
         }
     }

@@ -28,16 +28,15 @@ public class HelpsScript : MonoBehaviour
 	{
         elapsed = 0;
         loading = false;
-        // The first image is assigned before the rects are built, so HelpRect takes its size from
-        // HelpsArray[0], not from the tip picked afterwards.
         Helps = HelpsArray [0];
-
-        CreateRects();
 
         // This must run before SelectHelps, which reads the ForceHelps and Helps values it sets.
         HelpsEvaluator.EvaluateLevelHelps();
 
         SelectHelps();
+
+        // The rects are built once the tip is chosen, so HelpRect takes that tip's size.
+        CreateRects();
     }
 
 	private void SelectHelps(){
