@@ -95,3 +95,196 @@ public class CannonTests : SceneTest
 		Assert.Equal(0, AngleOperations.DeltaAngle(target, Yaw(turret)), 2);
 	}
 }
+
+public class CrusherTests : SceneTest
+{
+	static CrusherPanelScript Panel(string name)
+	{
+		GameObject panel = Obj("Panel", Vector3.zero, Obj(name, Vector3.zero).transform);
+		Clip(panel, "Idle", 1);
+		Clip(panel, "Release", 0.5f);
+		Clip(panel, "Stay", 0.5f);
+		Clip(panel, "Retreat", 1);
+		panel.AddComponent<AudioSource>();
+		CrusherPanelScript script = panel.AddComponent<CrusherPanelScript>();
+		script.SwingFX = Sound("Swing");
+		script.HitFX = Sound("Hit");
+		script.RetractFX = Sound("Retract");
+		return script;
+	}
+
+	static CrusherController Controller(bool reverse, params CrusherPanelScript[] panels)
+	{
+		GameObject g = Obj("Crushers", new Vector3(0, 0, 10));
+		Trigger<BoxCollider>(g);
+		CrusherController controller = g.AddComponent<CrusherController>();
+		controller.Crushers = panels.Select(p => p.transform.parent).ToArray();
+		controller.ActivationDelta = 0.5f;
+		controller.Reverse = reverse;
+		controller.SelfStart = reverse;
+		return controller;
+	}
+
+	[Fact]
+	public void TheMarbleStartsTheSequenceAndEachPanelCyclesWithItsSounds()
+	{
+		Level();
+		CrusherPanelScript first = Panel("A"), second = Panel("B");
+		CrusherController controller = Controller(false, first, second);
+		Spawn();
+		MoveMarble(new Vector3(0, 0, 10));
+		Host.Run(0.5f);
+		Assert.True(first.animation.IsPlaying("Idle") && !second.animation.isPlaying);
+		Host.Run(0.5f);
+		Assert.True(second.animation.IsPlaying("Idle"));
+		Assert.False(controller);
+		Host.Run(0.5f);
+		Assert.True(first.animation.IsPlaying("Release"));
+		Assert.Same(first.SwingFX, first.audio.clip);
+		Host.Run(0.5f);
+		Assert.True(first.animation.IsPlaying("Stay"));
+		Assert.Same(first.HitFX, first.audio.clip);
+		Host.Run(0.5f);
+		Assert.True(first.animation.IsPlaying("Retreat"));
+		Assert.Same(first.RetractFX, first.audio.clip);
+		Host.Run(1);
+		Assert.True(first.animation.IsPlaying("Idle"));
+		Host.Run(1);
+		Assert.True(first.animation.IsPlaying("Release"));
+	}
+
+	[Fact]
+	public void AReverseSequenceStartsByItselfAndRunsBackOnceAllPanelsAreIdle()
+	{
+		CrusherPanelScript first = Panel("A"), second = Panel("B");
+		first.Side = second.Side = CrusherSide.Vertical;
+		CrusherController controller = Controller(true, first, second);
+		Host.Run(2.6f);
+		Assert.True(first.animation.IsPlaying("Retreat"));
+		Assert.Same(first.HitFX, first.audio.clip);
+		Host.Run(1.5f);
+		Assert.True(controller);
+		Assert.Same(first.RetractFX, first.audio.clip);
+		Host.Run(1.5f);
+		Assert.True(second.animation.IsPlaying("Release") && first.animation.IsPlaying("Idle"));
+		Host.Run(0.5f);
+		Assert.True(first.animation.IsPlaying("Release"));
+		Host.Run(3.5f);
+		Assert.True(first.animation.IsPlaying("Release") && second.animation.IsPlaying("Idle"));
+	}
+}
+
+public class DoorTests : SceneTest
+{
+	DoorScript door;
+	DoorTriggerScript lower, upper;
+
+	void Door()
+	{
+		Transform frame = Obj("Door", new Vector3(0, 0, 10)).transform;
+		GameObject leaf = Obj("Leaf", Vector3.zero, frame);
+		Clip(leaf, "OpenCW", 1, "Close");
+		Clip(leaf, "OpenCCW", 1, "Close");
+		Clip(leaf, "CloseCW", 1);
+		Clip(leaf, "CloseCCW", 1);
+		door = leaf.AddComponent<DoorScript>();
+		lower = Trigger(frame, "LowerTrigger", -3, false);
+		upper = Trigger(frame, "UpperTrigger", 3, true);
+		lower.OtherTrigger = upper;
+		upper.OtherTrigger = lower;
+	}
+
+	DoorTriggerScript Trigger(Transform frame, string name, float z, bool ccw)
+	{
+		GameObject g = Obj(name, new Vector3(0, 0, z), frame);
+		Trigger<BoxCollider>(g);
+		DoorTriggerScript trigger = g.AddComponent<DoorTriggerScript>();
+		trigger.Door = door;
+		trigger.CCW = ccw;
+		return trigger;
+	}
+
+	[Fact]
+	public void ATriggerOpensTheDoorItsWaySwitchesOffTheOtherAndTheClipEventClosesIt()
+	{
+		Level();
+		Door();
+		Spawn();
+		MoveMarble(new Vector3(0, 0, 7));
+		Assert.True(door.animation.IsPlaying("OpenCW"));
+		Assert.False(upper.collider.enabled);
+		MoveMarble(Vector3.zero);
+		Host.Run(0.9f);
+		Assert.True(door.animation.IsPlaying("OpenCW"));
+		Host.Run(0.1f);
+		Assert.True(door.animation.IsPlaying("CloseCW"));
+		Assert.True(upper.collider.enabled);
+		MoveMarble(new Vector3(0, 0, 13));
+		Assert.True(door.animation.IsPlaying("OpenCCW"));
+		Assert.False(lower.collider.enabled);
+		Host.Run(1.05f);
+		Assert.True(door.animation.IsPlaying("CloseCCW"));
+	}
+
+	[Fact]
+	public void ASwitchTakesOverTheTriggersAndOpensItsDoorsOnce()
+	{
+		Level();
+		Door();
+		GameObject g = Obj("Switch", new Vector3(10, 0, 0));
+		Trigger<SphereCollider>(g);
+		SwitchScript button = g.AddComponent<SwitchScript>();
+		button.ActivatedObject = new[] { door };
+		button.CCW = true;
+		Spawn();
+		Assert.False(lower.collider.enabled || upper.collider.enabled);
+		MoveMarble(new Vector3(0, 0, 7));
+		Assert.False(door.animation.isPlaying);
+		MoveMarble(new Vector3(10, 0, 0));
+		Assert.True(door.animation.IsPlaying("OpenCCW"));
+		Assert.False(button);
+	}
+}
+
+public class LiftTests : SceneTest
+{
+	[Fact]
+	public void TheLiftMovesWithItsStepsClipSettlesOnArrivalAndACallWithinThreeSecondsIsTheWrongFloor()
+	{
+		Level();
+		GameObject lift = Obj("Lift", new Vector3(0, 0, 10));
+		GameObject platform = Obj("Platform", new Vector3(0, 0.5f, 0), lift.transform);
+		GameObject board = Obj("Trigger", new Vector3(0, 1, 0), lift.transform);
+		Trigger<BoxCollider>(board);
+		board.AddComponent<LiftTriggerScript>();
+		Clip(lift, "LoopUp6", 1);
+		Clip(lift, "LoopUp12", 2);
+		Clip(lift, "LoopDown12", 3);
+		LiftScript script = lift.AddComponent<LiftScript>();
+		script.UpSteps = script.DownSteps = LiftSteps.Twelve;
+		script.CurrentPosition = LiftPosition.Down;
+		GameObject call = Obj("Caller", new Vector3(10, 0, 0));
+		Trigger<SphereCollider>(call);
+		LiftCallerScript caller = call.AddComponent<LiftCallerScript>();
+		caller.Lift = script;
+		caller.TriggerPosition = LiftPosition.Down;
+		Spawn();
+		MoveMarble(new Vector3(0, 1, 10));
+		Assert.True(script.animation.IsPlaying("LoopUp12") && script.IsInTransit());
+		platform.transform.localPosition = new Vector3(0, 12.53f, 0);
+		Host.Run(1.9f);
+		Assert.True(script.IsInTransit());
+		Host.Run(0.1f);
+		Assert.Equal(LiftPosition.Up, script.CurrentPosition);
+		Assert.True(lift.transform.position == new Vector3(0, 12.03f, 10));
+		Assert.True(platform.transform.localPosition == new Vector3(0, 0.5f, 0));
+		Assert.False(script.animation.isPlaying);
+		MoveMarble(new Vector3(10, 0, 0));
+		Assert.True(script.animation.IsPlaying("LoopDown12"));
+		Assert.True(Unlocked(AchievementsValues.WrongFloor));
+		platform.transform.localPosition = new Vector3(0, -11.4f, 0);
+		Host.Run(3);
+		Assert.Equal(LiftPosition.Down, script.CurrentPosition);
+		Assert.True(lift.transform.position == new Vector3(0, 0, 10));
+	}
+}
