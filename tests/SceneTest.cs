@@ -68,6 +68,12 @@ public abstract class SceneTest : IDisposable
 	protected static GameObject Marble { get { return GameObject.FindWithTag("Player"); } }
 	protected static bool Drew(string text) { return Host.Drawn.Any(d => d.text == text); }
 
+	protected static void RunUntil(Func<bool> done, float seconds = 30)
+	{
+		for (float t = 0; t < seconds && !done(); t += 0.02f) Host.Frame(0.02f);
+		Assert.True(done());
+	}
+
 	protected static void MoveMarble(Vector3 to)
 	{
 		Marble.transform.position = to;
