@@ -76,10 +76,10 @@ public class ZeppelinScript : MonoBehaviour
 	void TurnLeft()
 	{
 		//Stop the movement if balloon lost
-		if(!Balloon)
+		if(!Balloon && CurrentFlag == ZeppelinFlag.Active)
 		{
 			// Losing the balloon mid-turn sets the state to Idle, but the rest of this frame's
-			// turn still runs.
+			// turn still runs. A turn back home has no balloon to lose.
 			BalloonOutOfRange();
 		}
 
@@ -112,7 +112,7 @@ public class ZeppelinScript : MonoBehaviour
 	void TurnRight()
 	{
 		//Stop the movement if balloon lost
-		if(!Balloon)
+		if(!Balloon && CurrentFlag == ZeppelinFlag.Active)
 		{
 			BalloonOutOfRange();
 		}
@@ -214,7 +214,12 @@ public class ZeppelinScript : MonoBehaviour
 		if(elapsed <= 0)
 		{
 			elapsed = 0;
-			if(CurrentFlag == ZeppelinFlag.Inactive)
+			if(CurrentFlag == ZeppelinFlag.Inactive && tr.position != beacon)
+			{
+				// Stopped away from home after losing the balloon, so it flies back.
+				ReturnToBase();
+			}
+			else if(CurrentFlag == ZeppelinFlag.Inactive)
 			{
 				CurrentState = ZeppelinState.Idle;
 				animation.Play("Bob");

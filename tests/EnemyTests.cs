@@ -95,3 +95,80 @@ public class DroneTests : SceneTest
 		Assert.False(drone || drone.AssignedArea);
 	}
 }
+
+public class ZeppelinTests : SceneTest
+{
+	static readonly Vector3 Home = new Vector3(0, 10, 30);
+	ZeppelinScript zeppelin;
+
+	void Zeppelin()
+	{
+		Level(0, MarbleType.Balloon).SpawnPoint = new Vector3(60, 10, 0);
+		Manager.BalloonHeight = 10;
+		GameObject area = Obj("ZeppelinArea", new Vector3(0, 10, 15));
+		Trigger<BoxCollider>(area).size = new Vector3(40, 20, 40);
+		GameObject g = Obj("Zeppelin", Home);
+		g.transform.eulerAngles = new Vector3(0, 180, 0);
+		g.AddComponent<SphereCollider>().radius = 2;
+		g.AddComponent<Rigidbody>();
+		g.AddComponent<AudioSource>();
+		Clip(g, "Deinflate", 1);
+		Obj("joint1", new Vector3(0, 0, -2.8f), g.transform);
+		GameObject trigger = Obj("ZeppelinTrigger", new Vector3(0, 0, 4), g.transform);
+		Trigger<SphereCollider>(trigger, 1);
+		trigger.AddComponent<ZeppelinTrigger>();
+		zeppelin = g.AddComponent<ZeppelinScript>();
+		zeppelin.AreaTrigger = area.AddComponent<ZeppelinAreaTrigger>();
+		zeppelin.RotationFactor = 3;
+		zeppelin.Speed = 5;
+		zeppelin.AttackSpeed = 10;
+		zeppelin.AttackTime = 0.5f;
+		zeppelin.Explosion = Host.Prefab("Explosion");
+		Spawn();
+	}
+
+	[Fact]
+	public void TheZeppelinBobsAtHomeChasesABalloonGoesHomeWithoutItAndAnAttackEndsInItsFall()
+	{
+		Zeppelin();
+		Assert.True(zeppelin.animation.IsPlaying("Bob"));
+		MoveMarble(new Vector3(10, 10, 0));
+		Assert.Equal(ZeppelinState.TurningLeft, zeppelin.CurrentState);
+		Assert.False(zeppelin.animation.isPlaying);
+		Host.Run(0.2f);
+		Assert.Equal(AngleOperations.RotationAngle(new Vector2(10, -30)), zeppelin.transform.eulerAngles.y, 1);
+		Host.Run(1.5f);
+		Assert.Equal(ZeppelinState.Moving, zeppelin.CurrentState);
+		Assert.True(Vector3.Distance(zeppelin.transform.position, Home) > 4);
+		MoveMarble(new Vector3(60, 10, 0));
+		Assert.Equal(ZeppelinFlag.Inactive, zeppelin.CurrentFlag);
+		RunUntil(() => zeppelin.CurrentState == ZeppelinState.Idle, 15);
+		Assert.True(zeppelin.transform.position == Home);
+		Assert.True(zeppelin.animation.IsPlaying("Bob"));
+
+		MoveMarble(new Vector3(0, 10, 10));
+		Host.Run(0.5f);
+		MoveMarble(zeppelin.transform.Find("ZeppelinTrigger").position);
+		Assert.Equal(ZeppelinState.Attacking, zeppelin.CurrentState);
+		Assert.True(zeppelin.animation.IsPlaying("Deinflate"));
+		Host.Run(1.1f);
+		Assert.True(zeppelin.rigidbody.useGravity);
+		Host.Run(1);
+		Assert.False(zeppelin || zeppelin.AreaTrigger);
+		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+		Assert.False(Unlocked(AchievementsValues.CactusHugger));
+	}
+
+	[Fact]
+	public void SpikesKillTheZeppelin()
+	{
+		Zeppelin();
+		GameObject spike = Obj("Cactus", new Vector3(0, 10, 28), null, "Spike");
+		spike.AddComponent<BoxCollider>();
+		Host.Frame(0.02f);
+		Assert.Equal(ZeppelinState.Dying, zeppelin.CurrentState);
+		Host.Run(1);
+		Assert.False(zeppelin);
+		Assert.True(Unlocked(AchievementsValues.CactusHugger));
+	}
+}
