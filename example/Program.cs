@@ -93,7 +93,7 @@ public static class Program
 		GameObject root = new GameObject(name);
 		root.transform.position = new Vector3(x, 0, 0);
 		GameObject child = new GameObject(name + " Pickup");
-		child.transform.parent = root.transform;
+		child.transform.SetParent(root.transform, false);
 		child.AddComponent<SphereCollider>().isTrigger = true;
 		T script = child.AddComponent<T>();
 		CollectibleScript gem = script as CollectibleScript;
