@@ -7,16 +7,17 @@ public class LevelTests : SceneTest
 	[Fact]
 	public void LevelStartShowsReadyThenGoAndSpawnsTheMarbleTheCameraFollows()
 	{
+		Host.SetScreen(1000, 900);
 		Level().SpawnPoint = new Vector3(1, 2, 3);
 		Host.Frame(0.02f);
 		GameObject marquee = GameObject.Find("ReadyTexture");
 		Assert.Same(Manager.ReadyTexture, marquee.guiTexture.texture);
-		Assert.Equal(new Rect(320, 200, 640, 320), marquee.guiTexture.pixelInset);
+		Assert.Equal(new Rect(100, 250, 800, 400), marquee.guiTexture.pixelInset);
 		Host.Run(1.9f);
 		Assert.Null(Marble);
 		Host.Run(0.1f);
 		Assert.Same(Manager.GogoTexture, marquee.guiTexture.texture);
-		Assert.Equal(new Rect(480, 200, 320, 320), marquee.guiTexture.pixelInset);
+		Assert.Equal(new Rect(300, 250, 400, 400), marquee.guiTexture.pixelInset);
 		Assert.Equal(MarbleType.Normal, Marble.GetComponent<MarbleScript>().CurrentType);
 		Assert.True(Marble.transform.position == new Vector3(1, 2, 3));
 		CameraFollowScript camera = Camera.main.GetComponent<CameraFollowScript>();
@@ -26,6 +27,16 @@ public class LevelTests : SceneTest
 		Marble.transform.position = new Vector3(5, 2, 3);
 		Host.Run(3);
 		Assert.True(Vector3.Distance(camera.transform.position, Marble.transform.position + camera.Offset) < 0.01f);
+	}
+
+	[Fact]
+	public void ABalloonLevelStartsWithABalloonMarbleThatFloatsUpToTheLevelsHeight()
+	{
+		Level(0, MarbleType.Balloon);
+		Spawn();
+		Assert.Equal(MarbleType.Balloon, Marble.GetComponent<MarbleScript>().CurrentType);
+		Host.Run(3);
+		Assert.Equal(4, Marble.transform.position.y, 3);
 	}
 }
 

@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static readonly List<string> Log = new List<string>();
 
 		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
-		public static void SetPersistentDataPath(string path) { Application.dataPath = Path.GetFullPath(path); }
+		public static void SetPersistentDataPath(string path) { Application.persistentPath = Path.GetFullPath(path); }
 		/// <summary>The key counts as pressed down in the next frame only.</summary>
 		public static void PressKey(KeyCode key) { nextKeys.Add(key); }
 		/// <summary>One finger touches the screen in the next frame only.</summary>
@@ -448,16 +448,16 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		internal static string dataPath;
+		internal static string persistentPath;
 
 		/// <summary>The folder the host gave; created if missing.</summary>
 		public static string persistentDataPath
 		{
 			get
 			{
-				if (dataPath == null) throw new InvalidOperationException("The host gave no persistentDataPath.");
-				Directory.CreateDirectory(dataPath);
-				return dataPath;
+				if (persistentPath == null) throw new InvalidOperationException("The host gave no persistentDataPath.");
+				Directory.CreateDirectory(persistentPath);
+				return persistentPath;
 			}
 		}
 

@@ -51,7 +51,7 @@ namespace UnityEngine
 		static GameObject ToGameObject(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-			return original as GameObject ?? ((Component)original).gameObject;
+			return (GameObject)original;
 		}
 
 		public static void DontDestroyOnLoad(Object target)
