@@ -46,8 +46,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A collider of its own shape; a plain Collider is a point.</summary>
-	public class Collider : Component
+	/// <summary>A collider of its own shape: a sphere or a box.</summary>
+	public abstract class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;
@@ -64,7 +64,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal virtual Vector3 ClosestPoint(Vector3 point) { return transform.position; }
+		internal abstract Vector3 ClosestPoint(Vector3 point);
 
 		internal bool Overlaps(Collider other)
 		{
@@ -74,8 +74,7 @@ namespace UnityEngine
 				Collider rest = sphere == this ? other : this;
 				return Vector3.Distance(rest.ClosestPoint(sphere.transform.position), sphere.transform.position) < sphere.worldRadius;
 			}
-			BoxCollider a = this as BoxCollider, b = other as BoxCollider;
-			if (a == null || b == null) return Vector3.Distance((a ?? b ?? this).ClosestPoint(transform.position), transform.position) < 1e-5f;
+			BoxCollider a = (BoxCollider)this, b = (BoxCollider)other;
 			Vector3 d = a.transform.position - b.transform.position, reach = a.halfSize + b.halfSize;
 			return Math.Abs(d.x) < reach.x && Math.Abs(d.y) < reach.y && Math.Abs(d.z) < reach.z;
 		}
