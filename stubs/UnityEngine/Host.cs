@@ -112,7 +112,7 @@ namespace UnityEngine
 				b.started = true;
 				Send(b, "Start");
 			}
-			foreach (MonoBehaviour b in Behaviours().Where(b => b.started && b.enabled).ToList()) Send(b, "Update");
+			SendToRunning("Update");
 			RunInvokes();
 			RunRoutines(false);
 			foreach (GameObject g in Active())
@@ -123,9 +123,9 @@ namespace UnityEngine
 				if (anim != null) anim.Advance(Time.deltaTime);
 			}
 			Contacts();
-			foreach (MonoBehaviour b in Behaviours().Where(b => b.started && b.enabled).ToList()) Send(b, "LateUpdate");
+			SendToRunning("LateUpdate");
 			Drawn.Clear();
-			foreach (MonoBehaviour b in Behaviours().Where(b => b.started && b.enabled).ToList()) Send(b, "OnGUI");
+			SendToRunning("OnGUI");
 			RunRoutines(true);
 			click = null;
 			Destroys();
@@ -142,6 +142,12 @@ namespace UnityEngine
 		{
 			LoadedLevel = name;
 			sceneChange = true;
+		}
+
+		// Started, enabled behaviours on live, active objects get the per-frame messages.
+		static void SendToRunning(string message)
+		{
+			foreach (MonoBehaviour b in Behaviours().Where(b => b.started && b.enabled).ToList()) Send(b, message);
 		}
 
 		static List<GameObject> Active() { return scene.Where(g => g.live && g.activeInHierarchy).ToList(); }
