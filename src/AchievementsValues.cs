@@ -18,7 +18,7 @@ public static class AchievementsValues
 		}
 	}
 
-	public static readonly Achievement TheJitters = new Achievement(0, "TheJitters", "The Jitters: lose a marble in the first 10 seconds of a level.");
+	public static readonly Achievement TheJitters = new Achievement(0, "TheJitters", "The Jitters: fall out of the world in the first 10 seconds of a level.");
 	public static readonly Achievement AFriendOfMine = new Achievement(1, "AFriendOfMine", "A Friend Of Mine: pick up a gem within 3 seconds of a cannon ball hit.");
 	public static readonly Achievement ILoveDiamonds = new Achievement(2, "ILoveDiamonds", "I Love Diamonds: collect every diamond.");
 	public static readonly Achievement AsBlueAsTheOcean = new Achievement(3, "AsBlueAsTheOcean", "As Blue As The Ocean: collect every sapphire.");

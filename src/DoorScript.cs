@@ -9,8 +9,8 @@ public class DoorScript : MonoBehaviour {
 	private bool animating;
 	
 	public void	Open(bool ccw) {
-		CCW = ccw;
 		if (!animating)  {
+			CCW = ccw;
 			animating = true;
 			if (CCW) {
 				animation.Play("OpenCCW");	

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The bubble the drone's beam makes: it holds the marble, kinematic, at its own position. Once
-/// Breakable, the space key breaks it; a bubble that goes without NoFlinch makes the drone let go.
+/// Breakable, the space key breaks it. A bubble that goes frees the marble, and one that goes
+/// without NoFlinch makes the drone let go.
 /// </summary>
 public class DroneBubbleScript : MonoBehaviour
 {
@@ -32,6 +33,10 @@ public class DroneBubbleScript : MonoBehaviour
 
 	void OnDestroy()
 	{
+		if(Marble)
+		{
+			Marble.GetComponent<MarbleScript>().Escape();
+		}
 		if(!noFlinch && Drone)
 		{
 			Drone.Release();

@@ -123,6 +123,10 @@ public class LevelManager : MonoBehaviour {
 			this.BalloonHeight = balloonheight;
 		}
 		currentType = current;
+		if(currentType == MarbleType.Metal)
+		{
+			currentMarble.GetComponent<MetalMarbleScript>().GetParameters(out remainingDuration, out formerMetalType);
+		}
 		Invoke("ReSpawn", 2.0f);	
 	}
 	
@@ -232,6 +236,7 @@ public class LevelManager : MonoBehaviour {
 	public void AFriendOfMine()
 	{
 		aFriendOfMine = true;
+		CancelInvoke("ResetFriend");
 		Invoke("ResetFriend", 3);
 	}
 	

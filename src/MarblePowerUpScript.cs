@@ -22,7 +22,13 @@ public class MarblePowerUpScript : MonoBehaviour
 				beacon.GetComponent<PowerUpBeacon>().Type = Type;
 				beacon.GetComponent<PowerUpBeacon>().BalloonHeight = Height;
 			}
-			GameObject.FindGameObjectWithTag("Manager").GetComponent<LevelManager>().PowerUpAcquired(Type, Duration, other.GetComponent<MarbleScript>().CurrentType, Height);
+			MarbleType revertTo = other.GetComponent<MarbleScript>().CurrentType;
+			if(revertTo == MarbleType.Metal)
+			{
+				float remaining;
+				other.GetComponent<MetalMarbleScript>().GetParameters(out remaining, out revertTo);
+			}
+			GameObject.FindGameObjectWithTag("Manager").GetComponent<LevelManager>().PowerUpAcquired(Type, Duration, revertTo, Height);
 			Destroy(transform.root.gameObject);
 		}
 	}

@@ -87,12 +87,14 @@ public class DroneTests : SceneTest
 		Assert.False(drone.Carrying || Marble.rigidbody.isKinematic);
 		Assert.True(Unlocked(AchievementsValues.OnSecondThought));
 		RunUntil(() => drone.CurrentState != DroneState.Flinching, 1.1f);
+		RunUntil(() => drone.Carrying);
 		drone.rigidbody.velocity = new Vector3(0, -6, 0);
 		Host.Frame(0.02f);
 		Assert.Equal(DroneState.Dying, drone.CurrentState);
 		Assert.True(drone.transform.Find("DeathEmitter").particleSystem.isPlaying);
 		Host.Run(0.6f);
 		Assert.False(drone || drone.AssignedArea);
+		Assert.False(Marble.rigidbody.isKinematic);
 	}
 }
 

@@ -101,7 +101,8 @@ public class LossTests : SceneTest
 	[Fact]
 	public void ALostMarbleRespawnsUntilTheTriesRunOutThenGemsResetAndResultsLoad()
 	{
-		Level(2, tries: 1).SpawnPoint = new Vector3(0, 1, 0);
+		Level(2, tries: 2).SpawnPoint = new Vector3(0, 1, 0);
+		Manager.RespawnAsStartType = false;
 		Gem(CollectibleType.Ruby, 4, new Vector3(5, 0, 0));
 		Spawn();
 		MoveMarble(new Vector3(5, 0, 0));
@@ -112,11 +113,19 @@ public class LossTests : SceneTest
 		Assert.Null(Marble);
 		Host.Run(2);
 		Assert.True(Marble.transform.position == new Vector3(0, 1, 0));
-		Assert.Equal(0, Manager.NumberOfTries);
+		Assert.Equal(1, Manager.NumberOfTries);
 
 		GameObject wall = Obj("Wall", new Vector3(-5, 0, 0));
 		wall.AddComponent<BoxCollider>();
 		wall.AddComponent<DeathWall>();
+		Manager.PowerUpAcquired(MarbleType.Metal, 5, MarbleType.Normal, 0);
+		Host.Frame(0.02f);
+		MoveMarble(wall.transform.position);
+		Host.Run(2.1f);
+		Assert.Equal(MarbleType.Metal, Marble.GetComponent<MarbleScript>().CurrentType);
+		Host.Run(5);
+		Assert.Equal(MarbleType.Normal, Marble.GetComponent<MarbleScript>().CurrentType);
+		Assert.Equal(0, Manager.NumberOfTries);
 		MoveMarble(wall.transform.position);
 		Host.Frame(0.02f);
 		Assert.Null(Marble);

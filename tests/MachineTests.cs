@@ -183,8 +183,8 @@ public class DoorTests : SceneTest
 	{
 		Transform frame = Obj("Door", new Vector3(0, 0, 10)).transform;
 		GameObject leaf = Obj("Leaf", Vector3.zero, frame);
-		Clip(leaf, "OpenCW", 1, "Close");
-		Clip(leaf, "OpenCCW", 1, "Close");
+		Clip(leaf, "OpenCW", 2, "Close");
+		Clip(leaf, "OpenCCW", 2, "Close");
 		Clip(leaf, "CloseCW", 1);
 		Clip(leaf, "CloseCCW", 1);
 		door = leaf.AddComponent<DoorScript>();
@@ -214,7 +214,7 @@ public class DoorTests : SceneTest
 		Assert.True(door.animation.IsPlaying("OpenCW"));
 		Assert.False(upper.collider.enabled);
 		MoveMarble(Vector3.zero);
-		Host.Run(0.9f);
+		Host.Run(1.9f);
 		Assert.True(door.animation.IsPlaying("OpenCW"));
 		Host.Run(0.1f);
 		Assert.True(door.animation.IsPlaying("CloseCW"));
@@ -222,7 +222,9 @@ public class DoorTests : SceneTest
 		MoveMarble(new Vector3(0, 0, 13));
 		Assert.True(door.animation.IsPlaying("OpenCCW"));
 		Assert.False(lower.collider.enabled);
-		Host.Run(1.05f);
+		Host.Run(1.1f);
+		MoveMarble(new Vector3(0, 0, 7));
+		Host.Run(1);
 		Assert.True(door.animation.IsPlaying("CloseCCW"));
 	}
 

@@ -54,6 +54,8 @@ public class GemTests : SceneTest
 		MoveMarble(new Vector3(6, 0, 0));
 		Assert.False(Unlocked(AchievementsValues.AFriendOfMine));
 		marble.TryHarder(1, 101);
+		Host.Run(1.3f);
+		marble.TryHarder(1, 102);
 		Host.Run(2.5f);
 		Assert.False(Unlocked(AchievementsValues.CanWePickUpSomething));
 		Marble.rigidbody.isKinematic = true;
@@ -82,6 +84,7 @@ public class PowerUpTests : SceneTest
 	{
 		Level(0, MarbleType.Crystal);
 		GameObject metal = PowerUp(MarbleType.Metal, new Vector3(3, 0, 0), 1);
+		PowerUp(MarbleType.Metal, new Vector3(3, 0, 10), 1);
 		PowerUp(MarbleType.Balloon, new Vector3(20, 0, 40), -1, 6);
 		Spawn();
 		Marble.rigidbody.velocity = new Vector3(1, 0, 0);
@@ -91,6 +94,9 @@ public class PowerUpTests : SceneTest
 		Assert.True(Marble.rigidbody.velocity == new Vector3(1, 0, 0));
 		Assert.True(Vector3.Distance(Marble.transform.position, new Vector3(3, 0, 0)) < 0.1f);
 		Assert.False(metal);
+		Host.Run(0.5f);
+		MoveMarble(new Vector3(3, 0, 10));
+		Host.Frame(0.02f);
 		Host.Run(0.9f);
 		Assert.Equal(MarbleType.Metal, Marble.GetComponent<MarbleScript>().CurrentType);
 		Host.Run(0.2f);
