@@ -209,6 +209,13 @@ public class CreditsScript : MonoBehaviour {
 		R_Background = ScreenUtil.CenterBigImage(Background);
 	}
 	
+	// Positions advance once a frame, in Update, and are scaled by Time.deltaTime, so the scroll
+	// speed is measured in screen heights per second.
+	void Update()
+	{
+		Move();
+	}
+	
 	void OnGUI()
 	{
 		// Drawing order is also stacking order: background first, then the scrolling content.
@@ -242,10 +249,6 @@ public class CreditsScript : MonoBehaviour {
 		
 		// The title is drawn last, so it always sits on top and does not scroll.
 		GUI.Label(R_Title, "Credits", TitleStyle);
-	
-		// Positions advance inside OnGUI and are scaled by Time.deltaTime, so the scroll speed is
-		// measured in screen heights per second.
-		Move();
 	}
 	
 	// Moves the text

@@ -9,6 +9,7 @@ public class CrusherController : MonoBehaviour {
 	public bool			Reverse;
 	private bool[]		crushersOnIdle;
 	private bool		reversing;
+	private bool		started;
 	
 	// Use this for initialization
 	void Start () {
@@ -16,12 +17,14 @@ public class CrusherController : MonoBehaviour {
 			crushersOnIdle = new bool[Crushers.Length];	
 		}
 		if (SelfStart) {
+			started = true;
 			InvokeRepeating("ActivationSequence", ActivationDelta, ActivationDelta);	
 		}
 	}
 	
 	void OnTriggerEnter(Collider other) {
-		if (other.tag == "Player") {
+		if (other.tag == "Player" && !started) {
+			started = true;
 			InvokeRepeating("ActivationSequence", ActivationDelta, ActivationDelta);
 		}
 	}

@@ -82,6 +82,9 @@ public class CrusherPanelScript : MonoBehaviour {
 	public void SetController(CrusherController c, int p) {
 		controller = c;
 		position = p;
+		if (OtherHalf) {
+			OtherHalf.GetComponent<CrusherPanelScript>().SetController(c, p);
+		}
 	}
 	
 	void	PlayFX(AudioClip fx) {

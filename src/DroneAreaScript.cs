@@ -38,7 +38,7 @@ public class DroneAreaScript : MonoBehaviour {
 
 	void OnTriggerExit(Collider other) {
 		if (other.gameObject.tag == "Player" && 
-    		!other.rigidbody.isKinematic || other.gameObject == Drone) {
+    		!other.rigidbody.isKinematic || other.gameObject == Drone.gameObject) {
 			Drone.ResetMarble();
 			mar = null;
 			triggered = false;

@@ -918,8 +918,8 @@ public class DroneScript : MonoBehaviour
             bubble.GetComponent<DroneBubbleScript>().NoFlinch();
             animation.CrossFade("EndLiftWalk");
             CurrentState=DroneState.EndWalkingLoaded;
-            newSpeed=Speed;
-            curSpeed=Speed;
+            newSpeed=LoadedSpeed;
+            curSpeed=LoadedSpeed;
             CancelInvoke();
             Invoke("OnEndLiftWalkEnd",animationTimes[DroneAnimationTimer.EndLiftWalk]);
             inPosition=true;

@@ -150,7 +150,7 @@ public class LevelManager : MonoBehaviour {
 	{
 		if(NumberOfTries > 0 || NumberOfTries == -1)
 		{		
-			if(StartType == MarbleType.Balloon)
+			if(StartType == MarbleType.Balloon || (!RespawnAsStartType && currentType == MarbleType.Balloon))
 			{
 				SpawnBalloonMarble(SpawnPoint, Vector3.zero, true, BalloonHeight);	
 			}

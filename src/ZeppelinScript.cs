@@ -398,7 +398,7 @@ public class ZeppelinScript : MonoBehaviour
 			case ZeppelinState.TurningLeft:
 				if(zepMesh.eulerAngles.x >= 349)
 				{
-					zepMesh.eulerAngles = new Vector3(((zepMesh.eulerAngles.z - 0.333333f) % 360 + 360) % 360, zepMesh.eulerAngles.y, zepMesh.eulerAngles.z);
+					zepMesh.eulerAngles = new Vector3(((zepMesh.eulerAngles.x - 0.333333f) % 360 + 360) % 360, zepMesh.eulerAngles.y, zepMesh.eulerAngles.z);
 				}
 				else
 				{

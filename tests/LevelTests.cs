@@ -101,7 +101,7 @@ public class LossTests : SceneTest
 	[Fact]
 	public void ALostMarbleRespawnsUntilTheTriesRunOutThenGemsResetAndResultsLoad()
 	{
-		Level(2, tries: 2).SpawnPoint = new Vector3(0, 1, 0);
+		Level(2, tries: 3).SpawnPoint = new Vector3(0, 1, 0);
 		Manager.RespawnAsStartType = false;
 		Gem(CollectibleType.Ruby, 4, new Vector3(5, 0, 0));
 		Spawn();
@@ -113,11 +113,16 @@ public class LossTests : SceneTest
 		Assert.Null(Marble);
 		Host.Run(2);
 		Assert.True(Marble.transform.position == new Vector3(0, 1, 0));
-		Assert.Equal(1, Manager.NumberOfTries);
+		Assert.Equal(2, Manager.NumberOfTries);
 
 		GameObject wall = Obj("Wall", new Vector3(-5, 0, 0));
 		wall.AddComponent<BoxCollider>();
 		wall.AddComponent<DeathWall>();
+		Manager.PowerUpAcquired(MarbleType.Balloon, 0, MarbleType.Normal, 6);
+		Host.Frame(0.02f);
+		MoveMarble(wall.transform.position);
+		Host.Run(2.1f);
+		Assert.Equal(6, Marble.GetComponent<BalloonControls>().MaxHeight);
 		Manager.PowerUpAcquired(MarbleType.Metal, 5, MarbleType.Normal, 0);
 		Host.Frame(0.02f);
 		MoveMarble(wall.transform.position);

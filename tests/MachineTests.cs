@@ -156,17 +156,19 @@ public class CrusherTests : SceneTest
 	[Fact]
 	public void AReverseSequenceStartsByItselfAndRunsBackOnceAllPanelsAreIdle()
 	{
-		CrusherPanelScript first = Panel("A"), second = Panel("B");
+		CrusherPanelScript first = Panel("A"), second = Panel("B"), half = Panel("A");
 		first.Side = second.Side = CrusherSide.Vertical;
+		first.OtherHalf = half.gameObject;
 		CrusherController controller = Controller(true, first, second);
 		Host.Run(2.6f);
 		Assert.True(first.animation.IsPlaying("Retreat"));
 		Assert.Same(first.HitFX, first.audio.clip);
+		Obj("Marble", new Vector3(0, 0, 10), null, "Player").AddComponent<SphereCollider>();
 		Host.Run(1.5f);
 		Assert.True(controller);
 		Assert.Same(first.RetractFX, first.audio.clip);
 		Host.Run(1.5f);
-		Assert.True(second.animation.IsPlaying("Release") && first.animation.IsPlaying("Idle"));
+		Assert.True(second.animation.IsPlaying("Release") && first.animation.IsPlaying("Idle") && half.animation.IsPlaying("Idle"));
 		Host.Run(0.5f);
 		Assert.True(first.animation.IsPlaying("Release"));
 		Host.Run(3.5f);

@@ -185,7 +185,7 @@ public class MenuTests : SceneTest
 		credits.StartingPosition = 0.2f;
 		credits.CGLogoScale = 0.25f;
 		credits.GameLogoScale = 0.5f;
-		Host.Frame(0.1f);
+		Host.Frame(0);
 		Assert.Same(credits.Fonts[3], credits.skin.GetStyle("C_Title").font);
 		Assert.Same(credits.Fonts[2], credits.skin.GetStyle("C_Normal").font);
 		Assert.Same(credits.Fonts[1], credits.skin.GetStyle("C_Job").font);
