@@ -19,7 +19,7 @@ public class HelpsScript : MonoBehaviour
 
 	private void CreateRects(){
 		BackgroundRect = ScreenUtil.CenterBigImage (Background);
-		HelpRect = ScreenUtil.CenterImageHeightRatio (Helps, (float)0.8);
+		HelpRect = ScreenUtil.CenterImageHeightRatio (Helps, 0.8f);
 	}
 
 	private string levelToLoad;

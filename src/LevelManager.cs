@@ -64,7 +64,7 @@ public class LevelManager : MonoBehaviour {
 		this.Invoke("InitialSpawn", 2);
 		if(!CollectAll)
 		{
-			levelGoal = GameObject.FindGameObjectWithTag("LevelGoal") as GameObject;
+			levelGoal = GameObject.FindGameObjectWithTag("LevelGoal");
 			levelGoal.GetComponent<GoalScript>().SetManager(this);
 		}
 	}
@@ -346,15 +346,15 @@ public class LevelManager : MonoBehaviour {
 			
 			foreach(int item in localDiamonds)
 			{
-				GameSettings.LoadedGame.Diamonds[(int)item] = false;	
+				GameSettings.LoadedGame.Diamonds[item] = false;	
 			}
 			foreach(int item in localSapphires)
 			{
-				GameSettings.LoadedGame.Sapphires[(int)item] = false;
+				GameSettings.LoadedGame.Sapphires[item] = false;
 			}
 			foreach(int item in localRubies)
 			{
-				GameSettings.LoadedGame.Rubies[(int)item] = false;
+				GameSettings.LoadedGame.Rubies[item] = false;
 			}
 		}
 		else

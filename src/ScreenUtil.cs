@@ -11,7 +11,7 @@ public static class ScreenUtil
 	public static Rect CenterImageHeightRatio(Texture texture, float ratio)
 	{
 		float height = ratio * Screen.height;
-		float width = height * texture.width / (float)texture.height;
+		float width = height * texture.width / texture.height;
 		return new Rect((Screen.width - width) / 2, (Screen.height - height) / 2, width, height);
 	}
 
