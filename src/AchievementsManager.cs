@@ -78,7 +78,6 @@ public class AchievementsManager {
 	}
 	
 	public AchievementsFile NewFile() {
-		AchievementsFile theFile = new AchievementsFile();
-		return theFile;
+		return new AchievementsFile();
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 
@@ -16,15 +15,9 @@ public class HelpsEvaluator
     /// </summary>
     public static void EvaluateLevelHelps()
     {
-
-
-        String levelToLoad = GameSettings.LevelToLoad;
-
-
-
         // Level names must match GameSettings.LevelToLoad exactly, e.g. "W1L10". The match is
         // ordinal and case-sensitive.
-        switch (levelToLoad)
+        switch (GameSettings.LevelToLoad)
         {
             case "W1L4":
                 GameSettings.ForceHelps = true;

@@ -22,8 +22,6 @@ public class HelpsScript : MonoBehaviour
 		HelpRect = ScreenUtil.CenterImageHeightRatio (Helps, 0.8f);
 	}
 
-	private string levelToLoad;
-
 	void Start ()
 	{
         elapsed = 0;
@@ -135,7 +133,6 @@ public class HelpsScript : MonoBehaviour
 	//Load next level
 	void Load ()
 	{
-		levelToLoad = GameSettings.LevelToLoad;
-		Application.LoadLevel (levelToLoad);
+		Application.LoadLevel (GameSettings.LevelToLoad);
 	}
 }
