@@ -87,18 +87,18 @@ public class CreditsScript : MonoBehaviour {
 		NormalStyle = skin.GetStyle("C_Normal");
 		JobStyle = skin.GetStyle("C_Job");
 		
-		float TitleSize = Screen.height / 20;
+		float JobSize = Screen.height / 20;
 		float NormalSize = 3 * Screen.height / 40;
-		float JobSize = 3 * Screen.height / 32;
+		float TitleSize = 3 * Screen.height / 32;
 		
 		float Difference1, Difference2;
 	
 		for(int i = 0; i < AvailableFonts.Length - 1; i++)
 		{
-			if(JobSize >= AvailableFonts[i] && JobSize <= AvailableFonts[i+1])
+			if(TitleSize >= AvailableFonts[i] && TitleSize <= AvailableFonts[i+1])
 			{
-				Difference1 = JobSize - AvailableFonts[i];
-				Difference2 = AvailableFonts[i+1] - JobSize;
+				Difference1 = TitleSize - AvailableFonts[i];
+				Difference2 = AvailableFonts[i+1] - TitleSize;
 				
 				// On a tie the smaller font wins.
 				if(Difference1 <= Difference2)
@@ -126,10 +126,10 @@ public class CreditsScript : MonoBehaviour {
 					NormalStyle.font = Fonts[i+1];
 				}
 			}
-			if(TitleSize >= AvailableFonts[i] && TitleSize <= AvailableFonts[i+1])
+			if(JobSize >= AvailableFonts[i] && JobSize <= AvailableFonts[i+1])
 			{
-				Difference1 = TitleSize - AvailableFonts[i];
-				Difference2 = AvailableFonts[i+1] - TitleSize;
+				Difference1 = JobSize - AvailableFonts[i];
+				Difference2 = AvailableFonts[i+1] - JobSize;
 				
 				if(Difference1 <= Difference2)
 				{

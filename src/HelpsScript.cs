@@ -70,19 +70,19 @@ public class HelpsScript : MonoBehaviour
         {
             // This rounds a value from 0 to 1 scaled to the last index. With 7 images it gives 0
             // to 6, and the end indices get half the odds of the middle ones.
-            int var = (int)(UnityEngine.Mathf.Round(UnityEngine.Random.value * (HelpsArray.Length - 1)));
+            int index = (int)(UnityEngine.Mathf.Round(UnityEngine.Random.value * (HelpsArray.Length - 1)));
             // Capping at 6 limits random picks to the first seven images even if more are
             // assigned.
-            if (var > 6)
+            if (index > 6)
             {
-                var = 6;
+                index = 6;
             }
-            if (var < 0)
+            if (index < 0)
             {
-                var = 0;
+                index = 0;
             }
 
-            Helps = HelpsArray[var];
+            Helps = HelpsArray[index];
         }
     }
 
